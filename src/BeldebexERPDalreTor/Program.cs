@@ -26,7 +26,7 @@ namespace AlvaLin
             Thread.Sleep(1000);
             
             ///Link git repo
-            string gitRepoUrl = @"https://updates.example/app/master/";
+            string gitRepoUrl = args.Length > 0 ? args[0] : @"https://updates.example/app/master/";
 
             string[] files = {"MELNERAUtilities.dll", "RENTEVEL.Win.exe", "Main.Module.dll", "RENTEVEL.Module.Win.dll", "Model.xafml"};
             foreach (var f in files)
@@ -35,7 +35,7 @@ namespace AlvaLin
                 string workingDirect = Environment.CurrentDirectory;
 
                 //path của file trên máy chạy
-                string fileFullPath = workingDirect + string.Format(@"\{0}", f);
+                string fileFullPath = Path.Combine(workingDirect, f);
                 //nếu đã file đã tồn tại thì xóa
                 if (File.Exists(fileFullPath))
                 {
@@ -58,7 +58,7 @@ namespace AlvaLin
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                     webUpdateClient.Headers.Add("User-Agent",
                         "Mozilla/5.0 (Windows NT 6.1; Win64; x64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/46.0.2490.33 Safari/537.36");
-                    webUpdateClient.DownloadFile(urlAddress, workingDirect + string.Format(@"\{0}", f));
+                    webUpdateClient.DownloadFile(urlAddress, Path.Combine(workingDirect, f));
 
                     Console.WriteLine("Hoan thanh tai file: " + f);
                     Console.WriteLine("-------------------------------");
