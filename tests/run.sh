@@ -10,6 +10,7 @@ for i in $(seq 100); do (echo >/dev/tcp/127.0.0.1/$port) 2>/dev/null && break; s
 
 check() { if eval "$2"; then echo "ok: $1"; pass=$((pass+1)); else echo "FAIL: $1"; fail=$((fail+1)); fi; }
 runs() { ps -o stat= -p "$1" | grep -qv Z; }
+four="MELNERAUtilities.dll RENTEVEL.Win.exe Main.Module.dll RENTEVEL.Module.Win.dll"
 same() { for f in "$@"; do cmp -s "$f" "$served/$f" || return 1; done; }
 update() { # runs the updater in the current folder, then waits for the application it starts
   out=$(mono "$updater" "http://127.0.0.1:$port/" </dev/null 2>&1)
@@ -24,8 +25,7 @@ sleep 0.5
 before=$(runs $app && echo running)
 update
 check "close: RENTEVEL.Win ran before and is gone after" '[ "$before" ] && ! runs $app'
-check "update: the five files equal the served ones" \
-  "same MELNERAUtilities.dll RENTEVEL.Win.exe Main.Module.dll RENTEVEL.Module.Win.dll Model.xafml"
+check "update: the five files equal the served ones" "same $four Model.xafml"
 check "restart: the new RENTEVEL.Win.exe was started" "[ -f started.txt ]"
 
 rm "$served/Model.xafml"
@@ -33,7 +33,7 @@ mkdir "$tmp/404" && cd "$tmp/404"
 update
 check "failed download: reported, the rest downloaded, application started" \
   '[[ $out == *"Phat sinh loi! Hay kiem tra ket noi internet."* ]] &&
-   same MELNERAUtilities.dll RENTEVEL.Win.exe Main.Module.dll RENTEVEL.Module.Win.dll && [ -f started.txt ]'
+   same $four && [ -f started.txt ]'
 
 echo "$pass passed, $fail failed"
 [ $fail -eq 0 ]
