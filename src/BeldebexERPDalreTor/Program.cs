@@ -58,7 +58,7 @@ namespace AlvaLin
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                     webUpdateClient.Headers.Add("User-Agent",
                         "Mozilla/5.0 (Windows NT 6.1; Win64; x64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/46.0.2490.33 Safari/537.36");
-                    webUpdateClient.DownloadFile(urlAddress, Path.Combine(workingDirect, f));
+                    webUpdateClient.DownloadFile(urlAddress, fileFullPath);
 
                     Console.WriteLine("Hoan thanh tai file: " + f);
                     Console.WriteLine("-------------------------------");
