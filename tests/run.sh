@@ -30,9 +30,10 @@ check "restart: the new RENTEVEL.Win.exe was started" "[ -f started.txt ]"
 
 rm "$served/Model.xafml"
 mkdir "$tmp/404" && cd "$tmp/404"
+echo old > Model.xafml
 update
-check "failed download: reported, the rest downloaded, application started" \
-  '[[ $out == *"Phat sinh loi! Hay kiem tra ket noi internet."* ]] &&
+check "failed download: reported, old file kept, the rest downloaded, application started" \
+  '[[ $out == *"Phat sinh loi! Hay kiem tra ket noi internet."* ]] && [ "$(cat Model.xafml)" = old ] &&
    same $four && [ -f started.txt ]'
 
 echo "$pass passed, $fail failed"
