@@ -36,6 +36,7 @@ namespace AlvaLin
 
                 //path của file trên máy chạy
                 string fileFullPath = Path.Combine(workingDirect, f);
+                string tempFullPath = fileFullPath + ".tmp";
 
                 //Đường link file tải
                 string downloadLink = gitRepoUrl + f;
@@ -53,14 +54,14 @@ namespace AlvaLin
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                     webUpdateClient.Headers.Add("User-Agent",
                         "Mozilla/5.0 (Windows NT 6.1; Win64; x64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/46.0.2490.33 Safari/537.36");
-                    webUpdateClient.DownloadFile(urlAddress, fileFullPath + ".tmp");
+                    webUpdateClient.DownloadFile(urlAddress, tempFullPath);
 
                     //nếu đã file đã tồn tại thì xóa
                     if (File.Exists(fileFullPath))
                     {
                         File.Delete(fileFullPath);
                     }
-                    File.Move(fileFullPath + ".tmp", fileFullPath);
+                    File.Move(tempFullPath, fileFullPath);
 
                     Console.WriteLine("Hoan thanh tai file: " + f);
                     Console.WriteLine("-------------------------------");
